@@ -60,8 +60,7 @@ namespace IdentificaHuellaDP
             if (Directory.Exists(configuracion.configuracion[1]))
             {
                 DirectoryInfo directory = new DirectoryInfo(configuracion.configuracion[1]);
-                // Only files ending in .xml are loaded; an unreadable template makes
-                // DeserializeXml throw and stops the whole load.
+                // Only files ending in .xml are loaded; an unreadable template is skipped.
                 foreach(FileInfo fichero in directory.GetFiles("*.xml"))
                 {
                     LeeHuellaXml(Path.Combine(configuracion.configuracion[1], fichero.Name));
@@ -84,7 +83,14 @@ namespace IdentificaHuellaDP
             {
                 Fmd fmdH;
                 string contenido = File.ReadAllText(archivoHuella);
-                fmdH = Fmd.DeserializeXml(contenido);
+                try
+                {
+                    fmdH = Fmd.DeserializeXml(contenido);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
                 FmdsGuardadas.Add(fmdH);
                 
             }
@@ -168,14 +174,15 @@ namespace IdentificaHuellaDP
                     else
                     {
                         
-                        // Any other failure without indexes only releases the reader and leaves
-                        // the form open, so the identification control stays without a usable
-                        // reader.
+                        // Any other failure without indexes releases the reader, shows the code and
+                        // closes the form, as a failure with indexes does.
                         if (currentReader != null)
                         {
                             currentReader.Dispose();
                             currentReader = null;
                         }
+                        MessageBox.Show("Error:  " + IdentificationResult.ResultCode);
+                        Close();
                     }
                 }
                 else
