@@ -104,7 +104,7 @@ namespace IdentificaHuellaDP
             // stricter.
             int nivelUmbral = 0x87e;
             identificationControl = new DPCtlUruNet.IdentificationControl(currentReader,
-                (IEnumerable<Fmd>)FmdsGuardadas, nivelUmbral,
+                FmdsGuardadas, nivelUmbral,
                 10, Constants.CapturePriority.DP_PRIORITY_COOPERATIVE);
             identificationControl.Location = new Point(0, 0);
             identificationControl.Name = "identificationControl";
